@@ -1,0 +1,12 @@
+namespace Jalbevo
+{
+    public class B2C_UpdateBattle
+    {
+        public enum State
+        {
+            Running,
+            Win,
+            Clear
+        }
+    }
+}

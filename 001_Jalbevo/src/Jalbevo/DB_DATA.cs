@@ -1,0 +1,9 @@
+namespace Jalbevo
+{
+    /// <summary>
+    /// Base of the records that mirror a database row.
+    /// </summary>
+    public class DB_DATA : ProtocolData
+    {
+    }
+}

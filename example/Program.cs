@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>
+/// The host's part: plays each job of the game's scripts and prints what they show.
+/// dotnet run --project example -- &lt;protocol|all&gt;
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string job = args.Length > 0 ? args[0] : "all";
+        bool all = job == "all";
+        if (all || job == "protocol") ProtocolExample.Run();
+        return 0;
+    }
+}
