@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// The host's part: plays each job of the game's scripts and prints what they show.
-/// dotnet run --project example -- &lt;protocol|all&gt;
+/// dotnet run --project example -- &lt;protocol|tip|tutorial|all&gt;
 /// </summary>
 public static class Program
 {
@@ -11,6 +11,8 @@ public static class Program
         string job = args.Length > 0 ? args[0] : "all";
         bool all = job == "all";
         if (all || job == "protocol") ProtocolExample.Run();
+        if (all || job == "tip") TipExample.Run();
+        if (all || job == "tutorial") TutorialExample.Run();
         return 0;
     }
 }

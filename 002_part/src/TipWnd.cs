@@ -53,7 +53,7 @@ public class TipWnd : GeneralWnd<TipWnd>
     public override void RefreshTextSelf()
     {
         base.RefreshTextSelf();
-        BantimeTool.GetString(m_OkText, 2u);
+        TalvoviaTool.GetString(m_OkText, 2u);
     }
 
     public void UI_OK()
