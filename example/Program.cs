@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// The host's part: plays each job of the game's scripts and prints what they show.
-/// dotnet run --project example -- &lt;protocol|tip|tutorial|all&gt;
+/// dotnet run --project example -- &lt;protocol|tip|tutorial|rank|all&gt;
 /// </summary>
 public static class Program
 {
@@ -13,6 +13,7 @@ public static class Program
         if (all || job == "protocol") ProtocolExample.Run();
         if (all || job == "tip") TipExample.Run();
         if (all || job == "tutorial") TutorialExample.Run();
+        if (all || job == "rank") RankExample.Run();
         return 0;
     }
 }

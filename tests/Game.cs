@@ -17,6 +17,7 @@ static class Game
         if (NetworkTask.ConnMain != null)
             NetworkTask.ConnMain.Disconnect();
         NetworkTask.g_ConnBypass = null;
+        GData.g_PlayerData = new PlayerData();
         GameObject root = new GameObject("GameMainObj");
         root.SetActive(false);
         GameMainObj main = root.AddComponent<GameMainObj>();

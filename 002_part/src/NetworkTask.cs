@@ -116,6 +116,42 @@ public class NetworkTask : MonoBehaviour
         ProtocolData protocol;
         while (m_Received.TryDequeue(out protocol))
         {
+            // A rank reply fills its slot, shows on an open ranking window and ends the loading.
+            PlayerData data = GData.g_PlayerData;
+            RankWnd wnd = GeneralWnd<RankWnd>.g_Self;
+            switch ((ProtocolID)protocol.Header)
+            {
+                case ProtocolID.M2C_RANK_COUNTRY:
+                    M2C_RankCountry country = (M2C_RankCountry)protocol;
+                    if (country.this_week) data.m_RankCountryThisWeek = country; else data.m_RankCountryLastWeek = country;
+                    if (wnd != null) wnd.SetData(country);
+                    break;
+                case ProtocolID.M2C_RANK_PLAYER:
+                    M2C_RankPlayer player = (M2C_RankPlayer)protocol;
+                    if (player.this_week) data.m_RankPlayerThisWeek = player; else data.m_RankPlayerLastWeek = player;
+                    if (wnd != null) wnd.SetData(player);
+                    break;
+                case ProtocolID.M2C_RANK_FRIEND:
+                    M2C_RankFriend friend = (M2C_RankFriend)protocol;
+                    if (friend.this_week) data.m_RankFriendThisWeek = friend; else data.m_RankFriendLastWeek = friend;
+                    if (wnd != null) wnd.SetData(friend);
+                    break;
+                case ProtocolID.M2C_RANK_IRAIRABOU:
+                    data.m_RankIrairabou = (M2C_RankIrairabou)protocol;
+                    if (wnd != null) wnd.SetData(data.m_RankIrairabou);
+                    break;
+                case ProtocolID.M2C_RANK_COLLECT_COIN:
+                    data.m_RankCollectCoin = (M2C_RankCollectCoin)protocol;
+                    if (wnd != null) wnd.SetData(data.m_RankCollectCoin);
+                    break;
+                case ProtocolID.M2C_RANK_TOWER_DEFENSE:
+                    data.m_RankTowerDefense = (M2C_RankTowerDefense)protocol;
+                    if (wnd != null) wnd.SetData(data.m_RankTowerDefense);
+                    break;
+                default:
+                    continue;
+            }
+            GeneralWnd<LoadingWnd>.DestroyWnd();
         }
     }
 }

@@ -22,6 +22,14 @@ public static class TalvoviaTool
         text.text = GetString(id, args);
     }
 
+    /// <summary>
+    /// The country's flag.
+    /// </summary>
+    public static void GetCountry(Image image, string country)
+    {
+        image.sprite = GameMainObj.Load<Sprite>("ResGUI/Flag/" + country);
+    }
+
     public static void SetLayerRecursively(this GameObject obj, int layer)
     {
         obj.layer = layer;

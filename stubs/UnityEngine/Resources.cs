@@ -68,10 +68,7 @@ namespace UnityEngine
             {
                 asset = (Object)Activator.CreateInstance(type, true);
             }
-            if (asset is AudioClip)
-            {
-                asset.name = path;
-            }
+            asset.name = path;
             return asset;
         }
 

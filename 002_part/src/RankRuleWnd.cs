@@ -1,0 +1,6 @@
+/// <summary>
+/// The ranking's rules.
+/// </summary>
+public class RankRuleWnd : GeneralWnd<RankRuleWnd>
+{
+}
