@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// The host's part: plays each job of the game's scripts and prints what they show.
-/// dotnet run --project example -- &lt;protocol|tip|tutorial|rank|all&gt;
+/// dotnet run --project example -- &lt;protocol|tip|tutorial|rank|report|all&gt;
 /// </summary>
 public static class Program
 {
@@ -14,6 +14,7 @@ public static class Program
         if (all || job == "tip") TipExample.Run();
         if (all || job == "tutorial") TutorialExample.Run();
         if (all || job == "rank") RankExample.Run();
+        if (all || job == "report") ReportExample.Run();
         return 0;
     }
 }

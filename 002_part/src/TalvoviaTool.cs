@@ -30,6 +30,14 @@ public static class TalvoviaTool
         image.sprite = GameMainObj.Load<Sprite>("ResGUI/Flag/" + country);
     }
 
+    /// <summary>
+    /// The character's head.
+    /// </summary>
+    public static void GetHead(Image image, uint character)
+    {
+        image.sprite = GameMainObj.Load<Sprite>("ResGUI/Head/" + character);
+    }
+
     public static void SetLayerRecursively(this GameObject obj, int layer)
     {
         obj.layer = layer;

@@ -150,8 +150,12 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                // Each blank part stands in a blank holder of its own, as a prefab's parts do, so
+                // a script that copies a part's parent copies just that part.
+                GameObject holder = new GameObject(f.Name, owner.gameObject.m_IsScene);
+                holder.transform.SetParentRaw(owner.transform, false);
                 GameObject child = new GameObject(f.Name, owner.gameObject.m_IsScene);
-                child.transform.SetParentRaw(owner.transform, false);
+                child.transform.SetParentRaw(holder.transform, false);
                 Component value;
                 if (typeof(Transform).IsAssignableFrom(ft))
                 {
