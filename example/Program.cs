@@ -15,6 +15,7 @@ public static class Program
         if (all || job == "tutorial") TutorialExample.Run();
         if (all || job == "rank") RankExample.Run();
         if (all || job == "report") ReportExample.Run();
+        if (all || job == "battle") BattleExample.Run();
         return 0;
     }
 }

@@ -60,6 +60,15 @@ namespace UnityEngine
         {
             return m_Colors.ContainsKey(name);
         }
+
+        public void CopyPropertiesFromMaterial(Material source)
+        {
+            m_Colors.Clear();
+            foreach (KeyValuePair<string, Color> c in source.m_Colors)
+            {
+                m_Colors[c.Key] = c.Value;
+            }
+        }
     }
 
     public class Sprite : Object

@@ -1,0 +1,6 @@
+/// <summary>
+/// The player's own object in battle.
+/// </summary>
+public class SelfObj : BattleObj
+{
+}
