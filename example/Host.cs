@@ -9,7 +9,10 @@ public static class Host
 {
     public static GameMainObj Boot(int port)
     {
+        if (NetworkTask.ConnMain != null)
+            NetworkTask.ConnMain.Disconnect();
         Engine.Reset();
+        GData.g_PlayerData = new PlayerData();
         GameObject root = new GameObject("GameMainObj");
         root.SetActive(false);
         GameMainObj main = root.AddComponent<GameMainObj>();

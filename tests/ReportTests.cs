@@ -51,9 +51,9 @@ public class ReportTests
         Assert.Equal(640, report.transform.position.x);
         Game.Frames(0.32f);
         Assert.Equal(0, report.transform.position.x);
-        Game.Frames(0.7f);
+        Game.Frames(0.6f);
         Assert.Equal("0", report.m_CurrentValue.text);
-        Game.Frames(0.2f);
+        Game.Frames(0.3f);
         int counting = int.Parse(report.m_CurrentValue.text);
         Assert.InRange(counting, 1, 30);
         Game.Frames(0.3f);

@@ -63,11 +63,6 @@ namespace UnityEngine
         {
             return Engine.StartCoroutine(this, routine);
         }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
-        }
     }
 
     public class Transform : Component, IEnumerable
@@ -354,7 +349,6 @@ namespace UnityEngine
     {
         private float m_Start;
         private float m_End = -1;
-        private float m_OneShotEnd = -1;
 
         public AudioClip clip { get; set; }
 
@@ -363,7 +357,7 @@ namespace UnityEngine
             get
             {
                 float t = Time.time;
-                return (t >= m_Start && t < m_End) || t < m_OneShotEnd;
+                return (t >= m_Start && t < m_End);
             }
         }
 
@@ -376,14 +370,6 @@ namespace UnityEngine
         {
             m_Start = Time.time + delay;
             m_End = IsNull(clip) ? m_Start : m_Start + clip.length;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            if (!IsNull(clip))
-            {
-                m_OneShotEnd = Mathf.Max(m_OneShotEnd, Time.time + clip.length);
-            }
         }
     }
 }
