@@ -83,7 +83,7 @@ public class RankTests
         Assert.True(Press(Wnd.UI_LastWeekBtn));
         Assert.Equal("1 Olivia 5800", Shown()[0]);
         Assert.Equal("My rank: 2", Wnd.m_CurrentRank.text);
-        Assert.True(Press(Wnd.UI_ThisWeekBtn) == false);
+        Assert.False(Press(Wnd.UI_ThisWeekBtn));
         Assert.Equal("My rank: 3", Wnd.m_CurrentRank.text);
     }
 
