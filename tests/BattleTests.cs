@@ -49,11 +49,6 @@ public class BattleTests
         return c.GetComponentsInChildren<Transform>().Any(t => t.name == name);
     }
 
-    static bool Played(string clip)
-    {
-        return GeneralWnd<AudioManager>.g_Self.GetComponents<AudioSource>().Any(s => s.clip != null && s.clip.name == clip);
-    }
-
     static void Near(Vector3 expected, Vector3 actual)
     {
         Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
@@ -107,12 +102,12 @@ public class BattleTests
         BattleWnd wnd = Open();
         wnd.SetObjs(new[] { Obj(1, C.BlueMatter, 10, 10, 0, 0), Obj(2, C.BlueBullet, 20, 20, 0, 0, 1), Obj(3, C.Monster0, 30, 30, 30, 0, 2, -1), Obj(4, C.WatchTower, 40, 10, 0, 0, 1) });
         Assert.True(Has(Get(wnd, 1), "1025"));
-        Assert.True(Has(Get(wnd, 2), "FireOrbit") && Played("ResDATA/SOUND/FireOrbit"));
-        Assert.True(Has(Get(wnd, 3), "IceWarn") && Played("ResDATA/SOUND/IceWarn") && !Has(Get(wnd, 3), "IceOrbit"));
-        Assert.True(Has(Get(wnd, 4), "FireWarn") && Played("ResDATA/SOUND/FireWarn") && !Has(Get(wnd, 4), "FireOrbit"));
+        Assert.True(Has(Get(wnd, 2), "FireOrbit") && Game.Played("ResDATA/SOUND/FireOrbit"));
+        Assert.True(Has(Get(wnd, 3), "IceWarn") && Game.Played("ResDATA/SOUND/IceWarn") && !Has(Get(wnd, 3), "IceOrbit"));
+        Assert.True(Has(Get(wnd, 4), "FireWarn") && Game.Played("ResDATA/SOUND/FireWarn") && !Has(Get(wnd, 4), "FireOrbit"));
 
         wnd.SetObjs(new[] { Obj(1, C.BlueMatter, 10, 10, 0, 0), Obj(3, C.Monster0, 30, 30, 30, 0, 2, -1) });
-        Assert.True(Has(wnd.m_Scene, "FireExplode") && Played("ResDATA/SOUND/FireExplode"));
+        Assert.True(Has(wnd.m_Scene, "FireExplode") && Game.Played("ResDATA/SOUND/FireExplode"));
     }
 
     [Fact]

@@ -8,11 +8,6 @@ using Xunit;
 
 public class FrameworkTests
 {
-    static bool Played(string clip)
-    {
-        return GeneralWnd<AudioManager>.g_Self.GetComponents<AudioSource>().Any(s => s.clip != null && s.clip.name == clip);
-    }
-
     [Fact]
     public void TipBoxShowsGrowsAndClosesAfterItsCallback()
     {
@@ -28,7 +23,7 @@ public class FrameworkTests
         Assert.Equal(-14, tip.m_OkButton.rectTransform.anchoredPosition.y);
 
         tip.UI_OK();
-        Assert.True(Played("ResDATA/SOUND/OK"));
+        Assert.True(Game.Played("ResDATA/SOUND/OK"));
         Assert.Equal("one\ntwo\nthree\nfour", seen);
         Assert.Null(TipWnd.g_Self);
         Engine.Frame(0.02f);
