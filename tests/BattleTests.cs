@@ -121,14 +121,19 @@ public class BattleTests
         BattleObj obj = Get(wnd, 1);
         MeshRenderer model = obj.Transform.GetComponent<MeshRenderer>();
         ParticleSystem matter = obj.GetComponentInChildren<ParticleSystem>();
+        ParticleSystemRenderer look = matter.gameObject.AddComponent<ParticleSystemRenderer>();
+        look.sharedMaterial = new Material(Shader.Find("Jalbevo/Diffuse"));
 
         wnd.SetObjs(new DB_StageObj[0]);
         Game.Frames(0.16f);
         Assert.InRange(obj.m_Label.color.a, 0.4f, 0.6f);
         Assert.InRange(model.sharedMaterials[1].GetColor("_Color").a, 0.4f, 0.6f);
+        Material fading = look.sharedMaterial;
         Game.Frames(0.2f);
         Assert.True(!obj.gameObject.activeSelf && obj.m_Data == null && model.sharedMaterials.Length == 0);
         Assert.Same(wnd.m_Scene, matter.transform.parent);
+        // Faded once: Recycle does not start a second fade over the fading copy.
+        Assert.Same(fading, look.sharedMaterial);
         Game.Frames(0.5f);
         Assert.True(matter == null);
     }

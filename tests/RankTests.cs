@@ -128,12 +128,13 @@ public class RankTests
         Assert.Null(GeneralWnd<LoadingWnd>.g_Self);
         AssertFailed();
 
-        // Closing the window drops the main connection.
+        // Closing the window keeps the main connection: the next send goes over it.
         Wnd.UI_Close();
         Engine.Frame(0.02f);
         Assert.True(Wnd == null);
         peer.ReceiveTimeout = 5000;
-        Assert.Equal(0, peer.GetStream().Read(new byte[1], 0, 1));
+        NetworkTask.ConnMain.Send(new C2M_RankPlayer());
+        Assert.IsType<C2M_RankPlayer>(new JalbevoSocketPackageModule.BinaryUnpacker(peer.GetStream()).ReadMessage());
         peer.Close();
 
         listener.Stop();

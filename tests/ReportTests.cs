@@ -76,7 +76,15 @@ public class ReportTests
     [Fact]
     public void MilestoneRowsShowTheNextRewardAndHowItWasReached()
     {
+        Game.Boot();
+        Transform ticket = GameMainObj.Load<ReportTowerDefenseWnd>("ResGUI/ReportWnd/ReportTowerDefenseWnd").m_PreTicketObj.transform.parent;
+        ticket.localPosition = new Vector3(300, 0, 7);
         ReportTowerDefenseWnd report = Open(Won());
+        ticket.localPosition = Vector3.zero;
+        // Each row's icon is placed at its own prefab's x and z.
+        Transform icon = report.m_RewardText2.transform.parent.Cast<Transform>().Single(t => t.name == "m_PreTicketObj");
+        Vector3 own = report.m_PreTicketObj.transform.parent.position;
+        Assert.Equal(new Vector3(own.x, report.m_RewardText2.transform.position.y, own.z), icon.position);
         Assert.Equal("Total kills 300", report.m_RewardText1.text);
         Assert.Equal("ResGUI/Head/12", report.m_RewardText1.transform.parent.GetComponentsInChildren<Image>().Single().sprite.name);
         // The best-kills row looks its milestone up from the old record: 18 gives 20.

@@ -818,9 +818,8 @@ public class BattleObj : MonoBehaviour
     /// </summary>
     public IEnumerator Fade()
     {
-        FadeParticle(false);
-        // The particles are already fading, so they are dropped here to keep Recycle from fading
-        // them again.
+        FadeParticle(true);
+        // The particles are detached and already fading, so Recycle finds none to fade again.
         m_Matter0 = null;
         m_Matter1 = null;
 

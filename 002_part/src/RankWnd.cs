@@ -911,9 +911,6 @@ public class RankWnd : GeneralWnd<RankWnd>
         {
             Destroy(mat);
         }
-        // Closing this window drops the main connection, and any request still in flight then
-        // finishes through the failure or timeout paths.
-        NetworkTask.ConnMain.Disconnect();
     }
 
     public void UI_Close()

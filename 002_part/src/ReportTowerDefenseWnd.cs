@@ -90,8 +90,8 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 			switch( a1.getType )
 			{
 				case Jalbevo._ACHIEVE_.Get_Type.Coin		: m_PreCoinObj.text = a1.getValue.ToString(); m_RewardObj2 = Instantiate(m_PreCoinObj.transform.parent.gameObject) as GameObject; m_RewardObj2.transform.position = new Vector3(m_PreCoinObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreCoinObj.transform.parent.position.z); break;
-				case Jalbevo._ACHIEVE_.Get_Type.Ticket		: m_PreTicketObj.text = a1.getValue.ToString(); m_RewardObj2 = Instantiate(m_PreTicketObj.transform.parent.gameObject) as GameObject; m_RewardObj2.transform.position = new Vector3(m_PreCoinObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreCoinObj.transform.parent.position.z); break;
-				case Jalbevo._ACHIEVE_.Get_Type.Char		: TalvoviaTool.GetHead(m_PreCharObj, (uint)a1.getValue); m_RewardObj2 = Instantiate(m_PreCharObj.transform.parent.gameObject) as GameObject; m_RewardObj2.transform.position = new Vector3(m_PreCoinObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreCoinObj.transform.parent.position.z); break;
+				case Jalbevo._ACHIEVE_.Get_Type.Ticket		: m_PreTicketObj.text = a1.getValue.ToString(); m_RewardObj2 = Instantiate(m_PreTicketObj.transform.parent.gameObject) as GameObject; m_RewardObj2.transform.position = new Vector3(m_PreTicketObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreTicketObj.transform.parent.position.z); break;
+				case Jalbevo._ACHIEVE_.Get_Type.Char		: TalvoviaTool.GetHead(m_PreCharObj, (uint)a1.getValue); m_RewardObj2 = Instantiate(m_PreCharObj.transform.parent.gameObject) as GameObject; m_RewardObj2.transform.position = new Vector3(m_PreCharObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreCharObj.transform.parent.position.z); break;
 			}
 		}
 		if( m_RewardObj2 != null )
