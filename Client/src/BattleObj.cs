@@ -235,7 +235,7 @@ public class BattleObj : MonoBehaviour
 				m_OrbitTransform.localRotation = Quaternion.identity;
 			}
 
-			GameObject eft_obj = Instantiate( prefab as GameObject ) as GameObject;
+			GameObject eft_obj = Instantiate( prefab as GameObject );
 			TalvoviaTool.SetLayerRecursively( eft_obj, Transform.gameObject.layer );
 			eft_obj.transform.parent = m_OrbitTransform;
 			eft_obj.transform.localPosition = Vector3.zero;
@@ -282,7 +282,7 @@ public class BattleObj : MonoBehaviour
                 m_WarnTransform.localRotation = Quaternion.identity;
             }
 
-            var eft_obj = Instantiate(prefab as GameObject) as GameObject;
+            var eft_obj = Instantiate(prefab as GameObject);
             TalvoviaTool.SetLayerRecursively(eft_obj, Transform.gameObject.layer);
             eft_obj.transform.parent = m_WarnTransform;
             eft_obj.transform.position = m_Data.position;
@@ -353,7 +353,7 @@ public class BattleObj : MonoBehaviour
 			if ( ! ( prefab is GameObject ) )
 				continue ;
 
-			GameObject obj = Instantiate( prefab as GameObject ) as GameObject;
+			GameObject obj = Instantiate( prefab as GameObject );
 			TalvoviaTool.SetLayerRecursively( obj, Transform.gameObject.layer );
 			obj.transform.parent = parent;
 			obj.transform.position = m_Data.position;

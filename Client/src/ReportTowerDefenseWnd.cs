@@ -52,9 +52,9 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 			{
 			// The prefab label is written before cloning, so the clone carries the value; the
 			// clone takes the prefab's x and z and the reward row's y.
-			case Jalbevo._ACHIEVE_.Get_Type.Coin		: m_PreCoinObj.text = a0.getValue.ToString(); m_RewardObj1 = Instantiate(m_PreCoinObj.transform.parent.gameObject) as GameObject; m_RewardObj1.transform.position = new Vector3(m_PreCoinObj.transform.parent.position.x, m_RewardText1.transform.position.y, m_PreCoinObj.transform.parent.position.z); break;
-			case Jalbevo._ACHIEVE_.Get_Type.Ticket		: m_PreTicketObj.text = a0.getValue.ToString(); m_RewardObj1 = Instantiate(m_PreTicketObj.transform.parent.gameObject) as GameObject; m_RewardObj1.transform.position = new Vector3(m_PreTicketObj.transform.parent.position.x, m_RewardText1.transform.position.y, m_PreTicketObj.transform.parent.position.z); break;
-			case Jalbevo._ACHIEVE_.Get_Type.Char		: TalvoviaTool.GetHead(m_PreCharObj, (uint)a0.getValue); m_RewardObj1 = Instantiate(m_PreCharObj.transform.parent.gameObject) as GameObject; m_RewardObj1.transform.position = new Vector3(m_PreCharObj.transform.parent.position.x, m_RewardText1.transform.position.y, m_PreCharObj.transform.parent.position.z); break;
+			case Jalbevo._ACHIEVE_.Get_Type.Coin		: m_PreCoinObj.text = a0.getValue.ToString(); m_RewardObj1 = Instantiate(m_PreCoinObj.transform.parent.gameObject); m_RewardObj1.transform.position = new Vector3(m_PreCoinObj.transform.parent.position.x, m_RewardText1.transform.position.y, m_PreCoinObj.transform.parent.position.z); break;
+			case Jalbevo._ACHIEVE_.Get_Type.Ticket		: m_PreTicketObj.text = a0.getValue.ToString(); m_RewardObj1 = Instantiate(m_PreTicketObj.transform.parent.gameObject); m_RewardObj1.transform.position = new Vector3(m_PreTicketObj.transform.parent.position.x, m_RewardText1.transform.position.y, m_PreTicketObj.transform.parent.position.z); break;
+			case Jalbevo._ACHIEVE_.Get_Type.Char		: TalvoviaTool.GetHead(m_PreCharObj, (uint)a0.getValue); m_RewardObj1 = Instantiate(m_PreCharObj.transform.parent.gameObject); m_RewardObj1.transform.position = new Vector3(m_PreCharObj.transform.parent.position.x, m_RewardText1.transform.position.y, m_PreCharObj.transform.parent.position.z); break;
 			}
 		}
 		if( m_RewardObj1 != null )
@@ -66,7 +66,7 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 		// starts it after the count-up and record animations.
 		if( m_RewardPar1 == null && m_Protocol.achieving_total )
 		{
-			m_RewardPar1 = Instantiate(Resources.Load<ParticleSystem>("Partical/2025/2025")) as ParticleSystem;
+			m_RewardPar1 = Instantiate(Resources.Load<ParticleSystem>("Partical/2025/2025"));
 			m_RewardPar1.gameObject.SetLayerRecursively(m_RewardText1.gameObject.layer);
 			m_RewardPar1.transform.parent = m_RewardText1.transform.parent;
 			m_RewardPar1.transform.localPosition = new Vector3(352.0f, 0.0f, -200.0f);
@@ -75,7 +75,7 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 		}
 		else if( m_RewardPar1 == null && m_Protocol.total_kill >= a0.need )
 		{
-			m_RewardPar1 = Instantiate(Resources.Load<ParticleSystem>("Partical/2026/2026")) as ParticleSystem;
+			m_RewardPar1 = Instantiate(Resources.Load<ParticleSystem>("Partical/2026/2026"));
 			m_RewardPar1.gameObject.SetLayerRecursively(m_RewardText1.gameObject.layer);
 			m_RewardPar1.transform.parent = m_RewardText1.transform.parent;
 			m_RewardPar1.transform.localPosition = new Vector3(352.0f, 0.0f, -200.0f);
@@ -89,9 +89,9 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 		{
 			switch( a1.getType )
 			{
-				case Jalbevo._ACHIEVE_.Get_Type.Coin		: m_PreCoinObj.text = a1.getValue.ToString(); m_RewardObj2 = Instantiate(m_PreCoinObj.transform.parent.gameObject) as GameObject; m_RewardObj2.transform.position = new Vector3(m_PreCoinObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreCoinObj.transform.parent.position.z); break;
-				case Jalbevo._ACHIEVE_.Get_Type.Ticket		: m_PreTicketObj.text = a1.getValue.ToString(); m_RewardObj2 = Instantiate(m_PreTicketObj.transform.parent.gameObject) as GameObject; m_RewardObj2.transform.position = new Vector3(m_PreTicketObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreTicketObj.transform.parent.position.z); break;
-				case Jalbevo._ACHIEVE_.Get_Type.Char		: TalvoviaTool.GetHead(m_PreCharObj, (uint)a1.getValue); m_RewardObj2 = Instantiate(m_PreCharObj.transform.parent.gameObject) as GameObject; m_RewardObj2.transform.position = new Vector3(m_PreCharObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreCharObj.transform.parent.position.z); break;
+				case Jalbevo._ACHIEVE_.Get_Type.Coin		: m_PreCoinObj.text = a1.getValue.ToString(); m_RewardObj2 = Instantiate(m_PreCoinObj.transform.parent.gameObject); m_RewardObj2.transform.position = new Vector3(m_PreCoinObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreCoinObj.transform.parent.position.z); break;
+				case Jalbevo._ACHIEVE_.Get_Type.Ticket		: m_PreTicketObj.text = a1.getValue.ToString(); m_RewardObj2 = Instantiate(m_PreTicketObj.transform.parent.gameObject); m_RewardObj2.transform.position = new Vector3(m_PreTicketObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreTicketObj.transform.parent.position.z); break;
+				case Jalbevo._ACHIEVE_.Get_Type.Char		: TalvoviaTool.GetHead(m_PreCharObj, (uint)a1.getValue); m_RewardObj2 = Instantiate(m_PreCharObj.transform.parent.gameObject); m_RewardObj2.transform.position = new Vector3(m_PreCharObj.transform.parent.position.x, m_RewardText2.transform.position.y, m_PreCharObj.transform.parent.position.z); break;
 			}
 		}
 		if( m_RewardObj2 != null )
@@ -101,7 +101,7 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 		}
 		if( m_RewardPar2 == null && m_Protocol.achieving_best )
 		{
-			m_RewardPar2 = Instantiate(Resources.Load<ParticleSystem>("Partical/2025/2025")) as ParticleSystem;
+			m_RewardPar2 = Instantiate(Resources.Load<ParticleSystem>("Partical/2025/2025"));
 			m_RewardPar2.gameObject.SetLayerRecursively(m_RewardText2.gameObject.layer);
 			m_RewardPar2.transform.parent = m_RewardText2.transform.parent;
 			m_RewardPar2.transform.localPosition = new Vector3(352.0f, 0.0f, -200.0f);
@@ -110,7 +110,7 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 		}
 		else if( m_RewardPar2 == null && m_Protocol.best_kill >= a1.need )
 		{
-			m_RewardPar2 = Instantiate(Resources.Load<ParticleSystem>("Partical/2026/2026")) as ParticleSystem;
+			m_RewardPar2 = Instantiate(Resources.Load<ParticleSystem>("Partical/2026/2026"));
 			m_RewardPar2.gameObject.SetLayerRecursively(m_RewardText2.gameObject.layer);
 			m_RewardPar2.transform.parent = m_RewardText2.transform.parent;
 			m_RewardPar2.transform.localPosition = new Vector3(352.0f, 0.0f, -200.0f);
@@ -199,7 +199,7 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 			m_ServerBestValue.text = ((int)Mathf.Lerp(from, to, t)).ToString();
 			yield return null;
 		}
-		ParticleSystem par1 = Instantiate(Resources.Load<ParticleSystem>("Partical/2022/2022")) as ParticleSystem;
+		ParticleSystem par1 = Instantiate(Resources.Load<ParticleSystem>("Partical/2022/2022"));
 		par1.gameObject.SetLayerRecursively(m_ServerBestValue.gameObject.layer);
 		par1.transform.parent = m_ServerBestValue.transform;
 		par1.transform.localPosition = new Vector3(-67.0f, 0.0f, -100.0f);
@@ -211,7 +211,7 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 		}
 		m_ServerBestValue.text = to.ToString();
 
-		ParticleSystem par2 = Instantiate(Resources.Load<ParticleSystem>("Partical/2023/2023")) as ParticleSystem;
+		ParticleSystem par2 = Instantiate(Resources.Load<ParticleSystem>("Partical/2023/2023"));
 		par2.gameObject.SetLayerRecursively(m_ServerBestValue.gameObject.layer);
 		par2.transform.parent = m_ServerBestValue.transform;
 		par2.transform.localPosition = new Vector3(10.0f, -23.0f, 0.0f);
@@ -233,7 +233,7 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 			m_SelfBestValue.text = ((int)Mathf.Lerp(from, to, t)).ToString();
 			yield return null;
 		}
-		ParticleSystem par1 = Instantiate(Resources.Load<ParticleSystem>("Partical/2022/2022")) as ParticleSystem;
+		ParticleSystem par1 = Instantiate(Resources.Load<ParticleSystem>("Partical/2022/2022"));
 		par1.gameObject.SetLayerRecursively(m_SelfBestValue.gameObject.layer);
 		par1.transform.parent = m_SelfBestValue.transform;
 		par1.transform.localPosition = Vector3.zero;
@@ -246,7 +246,7 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 		}
 		m_SelfBestValue.text = to.ToString();
 
-		ParticleSystem par2 = Instantiate(Resources.Load<ParticleSystem>("Partical/2023/2023")) as ParticleSystem;
+		ParticleSystem par2 = Instantiate(Resources.Load<ParticleSystem>("Partical/2023/2023"));
 		par2.gameObject.SetLayerRecursively(m_SelfBestValue.gameObject.layer);
 		par2.transform.parent = m_SelfBestValue.transform;
 		par2.transform.localPosition = new Vector3(10.0f, -23.0f, 0.0f);

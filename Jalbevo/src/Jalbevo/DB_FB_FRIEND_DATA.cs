@@ -1,5 +1,4 @@
 using System.Text;
-using System.IO;
 
 namespace Jalbevo {
 	[SQL("game_fb_friend")]
@@ -21,8 +20,8 @@ namespace Jalbevo {
 		
 		public override void Pack(BinaryPacker packer) {
 			base.Pack(packer);
-			((BinaryWriter)packer).Write(aid);
-			((BinaryWriter)packer).Write(fb_uid);
+			packer.Write(aid);
+			packer.Write(fb_uid);
 		}
 		
 		/// <summary>
