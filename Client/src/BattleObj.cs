@@ -645,11 +645,11 @@ public class BattleObj : MonoBehaviour
         }
 		else if ( Jumping )
 		{
-			pos = pos ;
+			// A jump follows CalcPosition, off the surface.
 		}
         else if (IsElectric())
         {
-            pos = pos;
+            // So does an electric object.
         }
         else if (IsBullet() || IsMatter())
             reflect_dir = m_GeoData.MoveReflect(ref triangle, tan, m_Data.position, ref pos);
@@ -686,7 +686,6 @@ public class BattleObj : MonoBehaviour
 			// t goes 0..1 between SetData and landing. The height is sin(pi*t) * speed * airtime.
 			// For speed 10 and 1 s of air, the peak is 10 units above the face at t = 0.5.
 			float t = Mathf.InverseLerp( m_SetTime , m_Data.t0 , Time.realtimeSinceStartup ) ;
-			Vector3 fwd = Vector3.Cross( m_GeoData.m_FaceNormals[m_Data.triangle] , m_Data.tangent ) ;
             Transform.position = pos + m_GeoData.m_FaceNormals[m_Data.triangle] * Mathf.Sin( Mathf.PI * t ) * m_Data.tangent.magnitude * (m_Data.t0 - m_SetTime);
             Transform.rotation = CalcRotation();
         }
@@ -785,11 +784,7 @@ public class BattleObj : MonoBehaviour
             pos.y = Vector3.Dot(m_BattleWnd.m_SceneCamera.transform.rotation * Vector3.up, Transform.position);
             pos.z = 0;
             pos.Normalize();
-            float r = 10000.0f;
-            float h = 0f;
-            float s = 1f;
-            pos *= r * s;
-            pos.z = -r * h;
+            pos *= 10000.0f;
 
             pos = m_BattleWnd.m_SceneCamera.transform.rotation * pos;
         }
@@ -843,10 +838,9 @@ public class BattleObj : MonoBehaviour
         {
             m_Label.color = new Color(m_Label.color.r, m_Label.color.g, m_Label.color.b, 1.0f - (Time.time - time) / 0.3f);
             Color color = GetMaterial().GetColor("_Color");
-            float t = color.a;
             // The material alpha is scaled by the label alpha. An alpha of 0.6 at the halfway
             // point becomes 0.3.
-            color.a = t * m_Label.color.a;
+            color.a *= m_Label.color.a;
             mats[1].SetColor("_Color", color);
             foreach (var r in Transform.GetComponentsInChildren<SpriteRenderer>())
                 r.color = color;

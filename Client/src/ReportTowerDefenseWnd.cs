@@ -236,7 +236,6 @@ public class ReportTowerDefenseWnd : GeneralWnd<ReportTowerDefenseWnd> {
 		ParticleSystem par1 = Instantiate(Resources.Load<ParticleSystem>("Partical/2022/2022"));
 		par1.gameObject.SetLayerRecursively(m_SelfBestValue.gameObject.layer);
 		par1.transform.parent = m_SelfBestValue.transform;
-		par1.transform.localPosition = Vector3.zero;
 		par1.transform.localPosition = new Vector3(-67.0f, 0.0f, -100.0f);
 		while( Time.time - now < 0.4f )
 		{
